@@ -23,7 +23,7 @@ public class Shop_new : MonoBehaviour, IStoreListener
     public GameObject[] _lockInapp;
 
     public enum Markets { GooglePlay, AppleAppStore, MacAppStore, WindowsStore }
-    double[] _priceDouble = { 4.99, 7.99, 9.99, 9.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99 };
+    double[] _priceDouble = { 4.99, 7.99, 9.99, 9.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99, 1.99 };
 
     public string[] _PurchaseKeys =
     {
@@ -154,7 +154,7 @@ public class Shop_new : MonoBehaviour, IStoreListener
         }
         else
         {
-            _buyInApp(reCenter_cards._currentScene - 2);
+            _buyInApp(reCenter_cards._currentScene);
         }
     }
 
@@ -280,6 +280,16 @@ public class Shop_new : MonoBehaviour, IStoreListener
             PlayerPrefs.SetInt(_PurchaseKeys[3], 1);
             PlayerPrefs.SetInt(_PurchaseKeys[4], 1);
             PlayerPrefs.SetInt(_PurchaseKeys[5], 1);
+        }
+        if (PlayerPrefs.GetInt(_PurchaseKeys[5]) == 1)
+        {
+            PlayerPrefs.SetInt(_PurchaseKeys[3], 1);
+            PlayerPrefs.SetInt(_PurchaseKeys[4], 1);
+        }
+        if (PlayerPrefs.GetInt(_PurchaseKeys[4]) == 1)
+        {
+            for (int i = 6; i < _PurchaseKeys.Length; i++)
+                PlayerPrefs.SetInt(_PurchaseKeys[i], 1);
         }
 
         if (PlayerPrefs.GetInt(_PurchaseKeys[3]) == 1)

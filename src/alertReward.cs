@@ -68,7 +68,8 @@ public class alertReward : MonoBehaviour
 
 	public void _closeRewardVideo()
 	{
-		// Scaling to zero hides the alert without deactivating the object.
+		// Scaling to zero hides the alert without deactivating the object; the countdown stops with it.
+		StopAllCoroutines ();
 		transform.localScale = Vector3.zero;
 
 		_cPanel._endGame ();

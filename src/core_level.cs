@@ -51,7 +51,7 @@ public class core_level : MonoBehaviour {
 
     public bool _isRobot;
     public int _roboLostPos;
-    int _lostPoint;
+    public int _lostPoint;
     void Awake()
     {
         AmplitudeManager.LogMoveToScreen(Application.loadedLevelName);
@@ -739,7 +739,10 @@ public class core_level : MonoBehaviour {
         _player.Stop();
         Reward_afterDie _rewardADie = GetComponent<Reward_afterDie>();
         Vector3 _posPlatform = new Vector3(0, 0, 0);
-        _cPanel._endGame();
+        if (_isReward)
+            _cPanel._openRewardForPlay();
+        else
+            _cPanel._endGame();
         yield return null;
     }
 }

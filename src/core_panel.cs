@@ -190,8 +190,8 @@ public class core_panel : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Free levels always return true. A locked paid level returns false and starts a purchase. The
-	/// -2 maps the level index to the shop's product index.
+	/// Free levels always return true. A locked paid level returns false and starts a purchase of the
+	/// shop's product with the level's index.
 	/// </summary>
 	public bool _isUnlockLevel (int _idLevel){
 		bool _isAllow = false;
@@ -202,7 +202,7 @@ public class core_panel : MonoBehaviour {
 			} else {
 				// Opens the purchase flow; the level does not load on this tap even if the
 				// purchase later succeeds.
-				_shop._buyInApp (_idLevel - 2);
+				_shop._buyInApp (_idLevel);
 			}
 		} else {
 			_isAllow = true;
@@ -263,6 +263,9 @@ public class core_panel : MonoBehaviour {
 		// Scale x of 0 is used as the hidden state for this panel.
 		if (_rewardForPlaying.transform.localScale.x == 0) {
 			_rewardForPlaying.transform.localScale = Vector3.one;
+			alertReward _alert = _rewardForPlaying.GetComponent<alertReward> ();
+			_alert._showReward = false;
+			_alert.StartCoroutine (_alert._timerForEnd ());
 		}
 	}
 
