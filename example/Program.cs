@@ -61,7 +61,7 @@ public static class Program
 			case "set":
 				foreach (Component component in EngineHost.Named(words[1]).GetComponents<Component>())
 				{
-					FieldInfo field = component.GetType().GetField(words[2]);
+					FieldInfo field = component.GetType().GetField(words[2], BindingFlags.Public | BindingFlags.Instance);
 					if (field != null)
 					{
 						field.SetValue(component, Value(words[3], field.FieldType));
@@ -87,8 +87,9 @@ public static class Program
 			case "show":
 				foreach (Text text in UnityEngine.Object.FindObjectsOfType(typeof(Text)).Cast<Text>().Where(t => t.enabled))
 					Console.WriteLine(text.name + ": " + text.text);
-				Console.WriteLine("Canvas: " + string.Join(", ", GameObject.Find("Canvas").transform.Cast<Transform>()
-					.Where(t => t.gameObject.activeSelf).Select(t => t.name + (t.localScale.x == 0 ? " (scale 0)" : ""))));
+				foreach (GameObject panel in new[] { GameObject.Find("Canvas"), GameObject.Find("menu") }.Where(p => p != null))
+					Console.WriteLine(panel.name + ": " + string.Join(", ", panel.transform.Cast<Transform>()
+						.Where(t => t.gameObject.activeSelf).Select(t => t.name + (t.localScale.x == 0 ? " (scale 0)" : ""))));
 				break;
 			default:
 				Console.WriteLine("unknown input: " + line);
