@@ -83,7 +83,6 @@ public static class MainScene
 		alert._rewardVideo = reward;
 		alert._buttonShowReward = Ui("watch", alert.transform).AddComponent<Image>();
 		alert._timerForDie = Label("timer", alert.transform, "00:05");
-		alert._progressText = Label("alertProgress", alert.transform);
 		GameObject icon = Ui("_iconRwewardAfterDie", alert.transform);
 		animtionPuzzle iconAnimation = icon.AddComponent<animtionPuzzle>();
 		iconAnimation._isAnimScale = iconAnimation._isAnimRotate = true;
@@ -153,8 +152,6 @@ public static class MainScene
 			level._user = Make("user", go.transform);
 			level._user.AddComponent<Rigidbody>();
 			level._parentClones = Make("tiles", go.transform).transform;
-			level._parentSecondObj = Make("second", go.transform).transform;
-			level._secondObj = new Transform[0];
 			level._clonePlane = tile.transform;
 			level._cam = panel._camera.parent;
 			level._textProgress = progress;

@@ -17,7 +17,16 @@ public static class Program
 		Do("show");
 		string line;
 		while (!EngineHost.quit && (line = Console.ReadLine()) != null)
-			Do(line);
+		{
+			try
+			{
+				Do(line);
+			}
+			catch (Exception e)
+			{
+				Console.WriteLine("error: " + (e.InnerException ?? e).Message);
+			}
+		}
 		PlayerPrefs.Save();
 	}
 
@@ -40,14 +49,14 @@ public static class Program
 					area.GetComponent<IPointerDownHandler>().OnPointerDown(new PointerEventData());
 				break;
 			case "click":
-				Button button = EngineHost.Named(words[1]).GetComponent<Button>();
+				Button button = Target(words[1]).GetComponent<Button>();
 				if (button.enabled && button.gameObject.activeInHierarchy)
 					button.onClick.Invoke();
 				else
 					Console.WriteLine(words[1] + " takes no click");
 				break;
 			case "call":
-				foreach (Component component in EngineHost.Named(words[1]).GetComponents<Component>())
+				foreach (Component component in Target(words[1]).GetComponents<Component>())
 				{
 					MethodInfo method = component.GetType().GetMethods().FirstOrDefault(m => m.Name == words[2] && m.GetParameters().Length == words.Length - 3);
 					if (method != null)
@@ -59,7 +68,7 @@ public static class Program
 				Console.WriteLine("no method " + words[2]);
 				break;
 			case "set":
-				foreach (Component component in EngineHost.Named(words[1]).GetComponents<Component>())
+				foreach (Component component in Target(words[1]).GetComponents<Component>())
 				{
 					FieldInfo field = component.GetType().GetField(words[2], BindingFlags.Public | BindingFlags.Instance);
 					if (field != null)
@@ -95,6 +104,11 @@ public static class Program
 				Console.WriteLine("unknown input: " + line);
 				break;
 		}
+	}
+
+	static GameObject Target(string name)
+	{
+		return EngineHost.Named(name) ?? throw new ArgumentException("no object " + name);
 	}
 
 	static object Value(string text, Type type)

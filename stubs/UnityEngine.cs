@@ -32,7 +32,7 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t = 0f)
 		{
-			EngineHost.timers.Add(new EngineHost.Timer { at = Time.time + t, obj = obj, action = () => EngineHost.DestroyNow(obj) });
+			EngineHost.timers.Add(new EngineHost.Timer { at = Time.time + t, obj = obj, destroy = true, action = () => EngineHost.DestroyNow(obj) });
 		}
 
 		public static void DontDestroyOnLoad(Object obj) { }
@@ -490,8 +490,7 @@ namespace UnityEngine
 	public class WWW
 	{
 		internal int frame = EngineHost.frame;
-		public string url;
-		public WWW(string url) { this.url = url; }
+		public WWW(string url) { }
 		public string error { get { return EngineHost.offline ? "stand-in network offline" : null; } }
 	}
 
@@ -507,6 +506,7 @@ namespace UnityEngine
 			public float at;
 			public Object obj;
 			public string method;
+			public bool destroy;
 			public Action action;
 		}
 
@@ -600,7 +600,7 @@ namespace UnityEngine
 				if (!coroutine.done && !coroutine.stopped && coroutine.Ready)
 					coroutine.Step();
 			coroutines.RemoveAll(c => c.done || c.stopped);
-			foreach (Timer timer in timers.Where(t => t.at <= Time.time + 1e-4f).ToList())
+			foreach (Timer timer in timers.Where(t => t.at <= Time.time + 1e-4f).OrderBy(t => t.destroy).ToList())
 				if (timers.Remove(timer) && (timer.obj == null || !timer.obj.destroyed))
 					timer.action();
 		}
