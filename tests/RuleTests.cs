@@ -25,7 +25,7 @@ public class RuleTests : GameTest
 	}
 
 	[Fact]
-	public void ASwapTapSlidesItsTilesInMovingTilesStraightenAndTheTileAfterAJumpDrops()
+	public void ASwapTapSlidesItsTilesInMovingTilesStraightenTheTileAfterAJumpDropsAndAJumpTapJumps()
 	{
 		PlaySpring();
 		Do("wait 0.75", "tap", "wait 0.5", "tap", "wait 0.75");
@@ -37,7 +37,11 @@ public class RuleTests : GameTest
 		Assert.True(moving.y < 0.01 || moving.y > 359.99);
 		Assert.False(tiles.GetChild(20).GetChild(0).GetComponent<Rigidbody>().isKinematic);
 		Assert.True(tiles.GetChild(20).GetChild(0).position.y < -2);
-		Assert.True(UserAt.y > -2);
+		float y = UserAt.y;
+		Do("wait 0.375", "tap", "wait 0.125");
+		Assert.Equal(y + 0.5, UserAt.y, 0.1);
+		Do("wait 0.25");
+		Assert.Equal(y, UserAt.y, 0.05);
 	}
 
 	[Fact]
@@ -84,6 +88,19 @@ public class RuleTests : GameTest
 		label.KEY = "Unknown";
 		label.HandlerLanguage();
 		Assert.Equal("Unknown", TextOf("txtRemoveADS"));
+	}
+
+	[Fact]
+	public void WithNoVideoLoadedTheVideoButtonsAreGreyedAndTheCountdownEndsTheRun()
+	{
+		AMEvents.Ad.RewardedVideo.Loaded = false;
+		Do("call Canvas _showReward");
+		Assert.False(Get<Image>("rewardBtn").raycastTarget);
+		PlaySpring();
+		FallAtFirstTurn();
+		Assert.False(Get<Image>("watch").raycastTarget);
+		Assert.True(RunUntil(() => Active("end"), 6));
+		Assert.False(Logged("Ad: rewarded video shown"));
 	}
 
 	[Fact]
