@@ -248,14 +248,12 @@ namespace UnityEngine
 
 	public class HideInInspector : Attribute { }
 
-	[Serializable]
 	public struct Vector2
 	{
 		public float x, y;
 		public Vector2(float x, float y) { this.x = x; this.y = y; }
 	}
 
-	[Serializable]
 	public struct Vector3
 	{
 		public float x, y, z;
