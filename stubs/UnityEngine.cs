@@ -543,7 +543,7 @@ namespace UnityEngine
 			return value is ICollection ? Activator.CreateInstance(value.GetType()) : value;
 		}
 
-		/// <summary>Builds a scene as a scene load does: objects made and set inactive to Awake, then awoken.</summary>
+		/// <summary>Builds a scene as a scene load does: no Awake while its objects and inspector values are set, then Awake on every active one.</summary>
 		public static void Load(Action build)
 		{
 			Reset();
