@@ -72,7 +72,8 @@ public static class MainScene
 		panel._vibrateSettings = Ui("vibrateSettings", panel._settingsPanel.transform).AddComponent<Image>();
 		panel._iconVibrateSettings = Ui("iconVibrateSettings", panel._settingsPanel.transform).AddComponent<Image>();
 		panel._onOff = new[] { new Sprite { name = "off" }, new Sprite { name = "on" } };
-		panel._winnerPanel = Ui("end", ui, false);
+		// The end panel is part of the game screen; the continue-by-video button sits on it.
+		panel._winnerPanel = Ui("end", game.transform, false);
 		panel._progressEndGame = Label("progressEndGame", panel._winnerPanel.transform, "0%");
 		panel._rotateImage = Ui("spinner", panel._winnerPanel.transform).AddComponent<Image>();
 
@@ -89,7 +90,7 @@ public static class MainScene
 
 		panel._alertHaventLifes = Ui("noLives", ui, false);
 		panel._panelAlertNoVibrate = Ui("noVibrate", ui, false);
-		panel._btnRewardVideo = Ui("rewardBtn", ui);
+		panel._btnRewardVideo = Ui("rewardBtn", panel._winnerPanel.transform);
 		panel._btnRewardVideo.AddComponent<Image>();
 		panel._rCenter = cards;
 		panel._camera = Make("camera", Make("camera_parent", null).transform).transform;

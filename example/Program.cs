@@ -96,7 +96,7 @@ public static class Program
 			case "show":
 				foreach (Text text in UnityEngine.Object.FindObjectsOfType(typeof(Text)).Cast<Text>().Where(t => t.enabled))
 					Console.WriteLine(text.name + ": " + text.text);
-				foreach (GameObject panel in new[] { GameObject.Find("Canvas"), GameObject.Find("menu") }.Where(p => p != null))
+				foreach (GameObject panel in new[] { GameObject.Find("Canvas"), GameObject.Find("menu"), GameObject.Find("game") }.Where(p => p != null))
 					Console.WriteLine(panel.name + ": " + string.Join(", ", panel.transform.Cast<Transform>()
 						.Where(t => t.gameObject.activeSelf).Select(t => t.name + (t.localScale.x == 0 ? " (scale 0)" : ""))));
 				break;

@@ -108,6 +108,7 @@ public class JobTests : GameTest
 		int best = Spring._progressInt;
 		Assert.Equal(best, PlayerPrefs.GetInt("best_spring"));
 		Do("call Canvas homeBtn", "wait 1");
+		Assert.False(Active("end"));
 		Assert.Equal(best + "%", TextOf("progressText"));
 		Do("key Escape");
 		Launch();
