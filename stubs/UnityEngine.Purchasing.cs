@@ -113,7 +113,6 @@ namespace UnityEngine.Purchasing
 		class Store : IStoreController, IExtensionProvider, IAppleExtensions
 		{
 			internal IStoreListener listener;
-			Action<Product> deferred;
 			public ProductCollection products { get; internal set; }
 
 			public void InitiatePurchase(Product product)
@@ -132,7 +131,7 @@ namespace UnityEngine.Purchasing
 			}
 
 			public T GetExtension<T>() where T : IStoreExtension { return (T)(object)this; }
-			public void RegisterPurchaseDeferredListener(Action<Product> callback) { deferred = callback; }
+			public void RegisterPurchaseDeferredListener(Action<Product> callback) { }
 			public void RestoreTransactions(Action<bool> callback) { callback(true); }
 		}
 	}
