@@ -38,15 +38,15 @@ public class _animationSecondObj : MonoBehaviour
 
         if (_rotate1)
         {
-            StartCoroutine(_r1());
             _from = new Vector3(-105f, transform.localRotation.eulerAngles.y, transform.localRotation.eulerAngles.z);
             _to = new Vector3(-75f, transform.localRotation.eulerAngles.y, transform.localRotation.eulerAngles.z);
+            StartCoroutine(_r1());
         }
         if (_rotate2)
         {
-            StartCoroutine(_r1());
             _from = new Vector3(transform.localRotation.eulerAngles.x, 0f, transform.localRotation.eulerAngles.z);
             _to = new Vector3(transform.localRotation.eulerAngles.x, 360f, transform.localRotation.eulerAngles.z);
+            StartCoroutine(_r1());
         }
     }
 

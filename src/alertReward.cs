@@ -24,10 +24,15 @@ public class alertReward : MonoBehaviour
 
 		_cPanel = GameObject.Find ("Canvas").GetComponent<core_panel> ();
 
-		// The handler is added here and never removed.
+		// The handler is added here and removed in OnDestroy.
 		AMEvents.Ad.RewardedVideo.Success += SuccessRewardVideo;
 
 		_showReward = false;
+	}
+
+	void OnDestroy ()
+	{
+		AMEvents.Ad.RewardedVideo.Success -= SuccessRewardVideo;
 	}
 
 	void Update ()

@@ -133,6 +133,7 @@ public class core_level : MonoBehaviour {
         // every 0.125 s, two steps per tile.
         _timeMoved = _timeStep * _lenghtForward * 2;
         _FirstClick = true;
+        _step = 0;
         _side = true;
         _userTrans.GetComponent<Rigidbody>().isKinematic = true;
         _userTrans.GetComponent<Rigidbody>().useGravity = false;
@@ -173,9 +174,9 @@ public class core_level : MonoBehaviour {
             // The first click sets _delta, so note times count from that click rather than from
             // when the level loaded. Only one note advances per frame, so clicks for close notes
             // can lag behind by whole frames.
-            if (_step < _wayNotes.Count - 1 && _TimeInGame - _delta >= _wayNotes[_step].start_time)
+            if (_step < _wayNotes.Count && _TimeInGame - _delta >= _wayNotes[_step].start_time)
             {
-                _deltaTime = _wayNotes[_step + 1].start_time - _wayNotes[_step].start_time;
+                _deltaTime = _wayNotes[Mathf.Min(_step + 1, _wayNotes.Count - 1)].start_time - _wayNotes[_step].start_time;
                 _d = _TimeInGame + _deltaTime;
                 if(_isClick)
                 Play();
@@ -648,6 +649,9 @@ public class core_level : MonoBehaviour {
                 break;
                 #endregion
             case 9:
+                // A check that comes after the run has ended does nothing.
+                if (!_inGame)
+                    break;
                 // Progress is rounded up at the end tile, since the integer percentage cut from
                 // samples can stop at 99.
                 if (_progressInt == 99)

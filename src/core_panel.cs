@@ -320,8 +320,8 @@ public class core_panel : MonoBehaviour {
 	}
 
 	public void _replayGame(){
-		// Replay is blocked until state_ground._isDonePlay is true again, since _endGame clears
-		// it.
+		// _endGame clears state_ground._isDonePlay and nothing sets it true again, so replay goes
+		// ahead from the end panel.
 		if (!state_ground._isDonePlay) {
 			_currentLvl.Start ();
 			_winnerPanel.SetActive (false);

@@ -97,6 +97,11 @@ public class JobTests : GameTest
 		Assert.Equal((UserAt.x + UserAt.z) * 0.125, Spring._player.timeSamples / 44100.0, 0.05);
 		Assert.True(RunUntil(() => Active("end"), 5));
 		Assert.False(AlertShown);
+		EngineHost.log.Clear();
+		Object.Destroy(Named("alert"));
+		Do("wait 0.1");
+		AMEvents.Ad.RewardedVideo.Show();
+		Assert.False(Logged("Success Reward"));
 	}
 
 	[Fact]
@@ -134,6 +139,8 @@ public class JobTests : GameTest
 		Do("call Canvas replayGame", "wait 1");
 		Assert.False(Active("pause"));
 		Assert.Equal(0, UserAt.x, 1);
+		Do("tap", "wait 0.05");
+		Assert.NotNull(Named("New Game Object"));
 		Do("call Canvas homeBtn", "wait 1");
 		Assert.False(Active("level_spring"));
 		Assert.True(Active("menu"));
@@ -259,11 +266,14 @@ public class JobTests : GameTest
 	[Fact]
 	public void TheRobotFlagPlaysALevelToOneHundredPercentAfterTheFirstTap()
 	{
-		Do("set level_spring _isRobot true");
+		Do("call Canvas _setVib", "set level_spring _isRobot true");
 		PlaySpring();
 		Assert.True(RunUntil(() => Active("end"), 8));
 		Assert.Equal("100%", TextOf("progressEndGame"));
 		Assert.Equal(100, PlayerPrefs.GetInt("best_spring"));
+		EngineHost.log.Clear();
+		Do("wait 1");
+		Assert.False(Logged("Handheld: vibrate"));
 	}
 
 	[Fact]
