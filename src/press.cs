@@ -5,11 +5,11 @@ using UnityEngine.EventSystems;
 /// Forwards any pointer-down on this object to the current level's click handler.
 /// </summary>
 public class press : MonoBehaviour, IPointerDownHandler {
-	core_panel _cLevel;
+	core_panel _cPanel;
 
 	// Use this for initialization
 	void Start () {
-		_cLevel = GameObject.Find ("Canvas").GetComponent<core_panel> ();	
+		_cPanel = GameObject.Find ("Canvas").GetComponent<core_panel> ();	
 	}
 	
 	// Update is called once per frame
@@ -21,6 +21,6 @@ public class press : MonoBehaviour, IPointerDownHandler {
     }
 
 	public void OnPointerDown (PointerEventData eventData){
-		_cLevel._click ();
+		_cPanel._click ();
 	}
 }
