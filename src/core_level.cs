@@ -210,10 +210,10 @@ public class core_level : MonoBehaviour {
         // When the last note start falls exactly on a tile boundary, one extra tile is counted.
         // For example, start 4800 with step 240 gives 21; start 4810 gives 20. The value is only
         // logged.
-        if (_wayNotes[_wayNotes.Count - 1]._startSamples % _stepCheck == 0)
-            lenghtOfGround = (_wayNotes[_wayNotes.Count - 1]._startSamples / _stepCheck) + 1;
+        if (_wayNotes[_wayNotes.Count - 1]._startTicks % _stepCheck == 0)
+            lenghtOfGround = (_wayNotes[_wayNotes.Count - 1]._startTicks / _stepCheck) + 1;
         else
-            lenghtOfGround = (_wayNotes[_wayNotes.Count - 1]._startSamples / _stepCheck);
+            lenghtOfGround = (_wayNotes[_wayNotes.Count - 1]._startTicks / _stepCheck);
         Debug.Log(" lenght of ground = " + lenghtOfGround);
         Transform _pos = _clonePlane.transform;
         Transform _posFoSwap = _clonePlane.transform;
@@ -347,7 +347,7 @@ public class core_level : MonoBehaviour {
             // A tile joins _planemas only when the next note in order starts exactly on it. This
             // relies on _wayNotes being sorted by start tick and lying on the grid; an off-grid
             // note stalls the match for every later note.
-            if (_stepMidiList < _wayNotes.Count && _wayNotes[_stepMidiList]._startSamples == i * _stepCheck)
+            if (_stepMidiList < _wayNotes.Count && _wayNotes[_stepMidiList]._startTicks == i * _stepCheck)
             {
                 plane.transform.GetChild(0).GetComponent<state_ground>()._end = false;
                 _planemas.Add(plane);
@@ -441,14 +441,14 @@ public class core_level : MonoBehaviour {
                         if(j!=0)
                         _wayNotes.Add(new staff()
                         {
-                            _startSamples = int.Parse(Regex.Match(txtFile[j], txtNumb).ToString()),
+                            _startTicks = int.Parse(Regex.Match(txtFile[j], txtNumb).ToString()),
                             start_time = int.Parse(Regex.Match(txtFile[j], txtNumb).ToString()) * ratio,
                             duration = (int.Parse(Regex.Match(txtFile[k], txtNumb).ToString()) - int.Parse(Regex.Match(txtFile[j], txtNumb).ToString())) * ratio,
                         }); //первая ячейка - время включения ноты
                         // Note starts are expected on a 240-tick grid. Off-grid starts are only
                         // logged and never line up with a tile.
-                        if(_wayNotes[_wayNotes.Count - 1]._startSamples % 240 != 0)
-                        Debug.Log("string error = " + (_wayNotes.Count - 1) + "   samples = " + _wayNotes[_wayNotes.Count - 1]._startSamples);
+                        if(_wayNotes[_wayNotes.Count - 1]._startTicks % 240 != 0)
+                        Debug.Log("string error = " + (_wayNotes.Count - 1) + "   samples = " + _wayNotes[_wayNotes.Count - 1]._startTicks);
                         PlayNow = true;
                         break;
                     }

@@ -22,10 +22,10 @@ public class staff
 	}
 
 	/// <summary>
-	/// One note record; start_time and duration are floats while _startSamples holds an integer
-	/// count.
+	/// One note record; start_time and duration are floats while _startTicks holds the start as an
+	/// integer count of MIDI ticks.
 	/// </summary>
-	public int _startSamples{ get; set; }
+	public int _startTicks{ get; set; }
 
 	public float start_time { get; set; }
 	public int note { get; set; }

@@ -17,7 +17,7 @@ public class RuleTests : GameTest
 		File.WriteAllText(Path.Combine(resources, "maps/state_ground_scene_rules.txt"), "!.........E");
 		Do("set level_spring _adressParse _scene_rules", "call _scrollRect _loadLevel", "wait 1");
 		float tick = 60f / (960 * 120);
-		Assert.Equal(new[] { 0, 240, 600 }, Spring._wayNotes.Select(n => n._startSamples));
+		Assert.Equal(new[] { 0, 240, 600 }, Spring._wayNotes.Select(n => n._startTicks));
 		Assert.Equal(360 * tick, Spring._wayNotes[0].duration, 0.0001);
 		Assert.Equal(240 * tick, Spring._wayNotes[1].duration, 0.0001);
 		Assert.True(Logged("string error = 2   samples = 600"));
