@@ -524,9 +524,9 @@ public class core_level : MonoBehaviour {
         // Position sum turned into a tile index. When the rounded sum sits more than 0.5 above the
         // actual distance, the player is still on the previous tile.
         float _current_ground_Fl = Mathf.Abs(_userTrans.localPosition.x) + Mathf.Abs(_userTrans.localPosition.z);
-        int _current_ground = (int)(_moveX) + (int)(_moveZ);
+        int _current_ground = _moveX + _moveZ;
         #region band animation
-        if (_current_ground_Fl < (float)(_current_ground) - .5f)
+        if (_current_ground_Fl < _current_ground - .5f)
         {
             _current_ground--;
         }
@@ -562,7 +562,7 @@ public class core_level : MonoBehaviour {
     {
         int _moveX = Mathf.RoundToInt(_userTrans.localPosition.x);
         int _moveZ = Mathf.RoundToInt(_userTrans.localPosition.z);
-        int _current_ground = (int)(_moveX) + (int)(_moveZ);
+        int _current_ground = _moveX + _moveZ;
         #region bandAnimation
         // _banda trails the tile index by 0.9. The robot fires when it reaches _roboLostPos, then
         // sets it to the next whole index so each tile triggers only once.
@@ -737,7 +737,7 @@ public class core_level : MonoBehaviour {
         {
             // Pitch falls in 20 steps, from 0.95 down to 0, over about 0.3 s, before the track
             // stops.
-            _player.pitch = 1 - ((float)(i + 1) / (float)_l);
+            _player.pitch = 1 - ((float)(i + 1) / _l);
             yield return new WaitForSeconds(.015f);
         }
         _player.Stop();
