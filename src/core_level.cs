@@ -387,12 +387,10 @@ public class core_level : MonoBehaviour {
     }
     void SetRotateCam()
     {
-        float _currentRotate = 0;
         if (_side)
             _rotateY += .1f;
         else
             _rotateY -= .1f;
-        _currentRotate += Mathf.Abs(_rotateY);
         _cam.transform.GetChild(0).transform.localRotation = Quaternion.Euler(0, 0, _rotateY);
     }
 
@@ -423,7 +421,6 @@ public class core_level : MonoBehaviour {
         string txtChannel = @"(?<=n=)(\d+)\s";   //номер канала
         string txtTrack = @"(?<=ch=)(\d+)\s";   //номер дорожки
         string txtVelocity = @"(?<=v=)(\d+)";   //интенсивность сигнала
-        int i = 0;
         for (int j = 0; j < txtFile.Length; j++)
         {
             if (Regex.IsMatch(txtFile[j], txtNoteOn))
@@ -548,7 +545,6 @@ public class core_level : MonoBehaviour {
                     while (_t < _duration)
                     {
                         _t += Time.deltaTime;
-                        float _curPosY = Mathf.Lerp(.2f, 1, _t / _duration);
                         float _dur = Mathf.Sqrt(_t / _duration);
                         _groundEffects[_current_ground + i].localPosition = Vector3.Lerp(_from, _to, _dur);
                         yield return null;
@@ -633,7 +629,6 @@ public class core_level : MonoBehaviour {
                     while (_t < _duration)
                     {
                         _t += Time.deltaTime;
-                        float _curPosY = Mathf.Lerp(.2f, 1, _t / _duration);
                         float _dur = Mathf.Sqrt(_t / _duration);
                         _groundEffects[_current_ground + _s].localPosition = Vector3.Lerp(_fromPos, _toPos, _dur);
                         _groundEffects[_current_ground + _s].GetChild(0).localRotation = Quaternion.Euler(Vector3.Lerp(_fromRot, _toRot, _dur));
@@ -671,15 +666,12 @@ public class core_level : MonoBehaviour {
         float _duration = _timeStep * 2;
         float _t = 0;
         float _userPosY = _userTrans.localPosition.y;
-        // The player rises 0.5 units over two steps and falls back over two more. The rotation
-        // values are computed but never applied.
+        // The player rises 0.5 units over two steps and falls back over two more.
         float _posToY = _userPosY + .5f;
-        float _fromRotate = 0, _cenRotate = 180, _toRotate = 360;
         while (_t < _duration)
         {
             _t += Time.deltaTime;
             float _curPosY = Mathf.Lerp(_userPosY, _posToY, _t / _duration);
-            float _curRotate = Mathf.Lerp(_fromRotate, _cenRotate, _t / _duration);
             _userTrans.localPosition = new Vector3(_userTrans.localPosition.x, _curPosY, _userTrans.localPosition.z);
             yield return null;
         }
@@ -688,7 +680,6 @@ public class core_level : MonoBehaviour {
         {
             _t += Time.deltaTime;
             float _curPosY = Mathf.Lerp(_posToY, _userPosY, _t / _duration);
-            float _curRotate = Mathf.Lerp(_cenRotate, _toRotate, _t / _duration);
             _userTrans.localPosition = new Vector3(_userTrans.localPosition.x, _curPosY, _userTrans.localPosition.z);
             yield return null;
         }
@@ -741,8 +732,6 @@ public class core_level : MonoBehaviour {
             yield return new WaitForSeconds(.015f);
         }
         _player.Stop();
-        Reward_afterDie _rewardADie = GetComponent<Reward_afterDie>();
-        Vector3 _posPlatform = new Vector3(0, 0, 0);
         if (_isReward)
             _cPanel._openRewardForPlay();
         else

@@ -366,8 +366,6 @@ public class core_panel : MonoBehaviour {
 	}
 
 	public void _setVib(){
-		bool _isIPad = false;
-
 		if (SystemInfo.deviceModel.Contains ("iPad")) {
 			Debug.Log ("Device: iPad");
 			Debug.Log ("Open Alert");
